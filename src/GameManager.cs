@@ -230,6 +230,8 @@ private static GameManager _instance;
 		// The earned money is added to the saved total here; DoubleMoney adds the same amount a
 		// second time.
 		PlayerPrefs.SetInt("money" , totalMoney + PlayerPrefs.GetInt("money"));
+		// Already saved, so Menu does not add it a second time.
+		money = 0;
 		btn_menu.SetActive(true);
 		btn_replay.SetActive(true);
 		
