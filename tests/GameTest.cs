@@ -8,7 +8,7 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>Each test starts on a fresh save in the menu scene that the host builds.</summary>
-public abstract class GameTest
+public abstract class GameTest : IDisposable
 {
 	protected readonly StringWriter output = new StringWriter();
 
@@ -25,6 +25,9 @@ public abstract class GameTest
 		Engine.Load(0);
 		Engine.Frame();
 	}
+
+	// A script exception is only printed by the engine, so it fails the test here.
+	public void Dispose() => Assert.DoesNotContain("Exception in", output.ToString());
 
 	protected static MenuManager Menu => MenuManager.Instance;
 	protected static GameManager Game => GameManager.Instance;
