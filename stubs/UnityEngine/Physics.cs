@@ -62,7 +62,7 @@ namespace UnityEngine
 			for (int i = 0; i < all.Count; i++)
 				for (int j = i + 1; j < all.Count && all[j].Min.z < all[i].Max.z; j++)
 					if (Root(all[i]) != Root(all[j]) && Overlap(all[i], all[j])) now.Add((all[i], all[j]));
-			foreach ((Collider a, Collider b) in now.Where(p => !touching.Contains(p)).ToList())
+			foreach ((Collider a, Collider b) in now.Where(p => !touching.Contains(p) && !touching.Contains((p.Item2, p.Item1))).ToList())
 			{
 				Enter(a, b);
 				Enter(b, a);
