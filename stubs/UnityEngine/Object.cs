@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -86,10 +85,9 @@ namespace UnityEngine
 		public GameObject gameObject { get; internal set; }
 		public Transform transform => gameObject.transform;
 		public string tag => gameObject.tag;
-		public override string name { get => gameObject.name; set => gameObject.name = value; }
+		public override string name => gameObject.name;
 		public bool CompareTag(string t) => gameObject.tag == t;
 		public T GetComponent<T>() => gameObject.GetComponent<T>();
-		public T GetComponentInChildren<T>() => gameObject.GetComponentInChildren<T>();
 	}
 
 	public class Transform : Component
