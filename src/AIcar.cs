@@ -85,6 +85,8 @@ public class AIcar : MonoBehaviour
 
     void OnDestroy()
     {
+        // The map may be gone first when the scene unloads.
+        if (FindObjectOfType<MapGenerator>() == null) return;
         FindObjectOfType<MapGenerator>().needtospawn = true;
         // Runs on every destruction path, so the map is asked to spawn again even when LifeTime
         // removes the car. The int range gives 5 or 6.
@@ -147,10 +149,10 @@ public class AIcar : MonoBehaviour
         if (stopmaneur)
         {
             if(angle>0){
-                angle -= .6f;
+                angle = Mathf.Max(angle - .6f, 0f);
             }
             if(angle<0){
-                angle += .6f;
+                angle = Mathf.Min(angle + .6f, 0f);
             }
         }
         else
@@ -175,7 +177,7 @@ public class AIcar : MonoBehaviour
                 }
             }
         }
-        body.rotation = Quaternion.Euler(body.rotation.x, -angle, 0);
+        body.rotation = Quaternion.Euler(body.eulerAngles.x, -angle, 0);
     }
 
     void Moving()
@@ -209,6 +211,9 @@ public class AIcar : MonoBehaviour
     }
 
     IEnumerator BoomPart(float sec){
+        // Later hits during the death wait pay nothing more.
+        if (crash) yield break;
+        crash = true;
         GameManager.Instance.broketext.SetActive(true);
         // PlayerPrefs returns 0 for missing keys. Example: prestige 2, stored car prestige 3, map
         // 0 gives 100 + 25 + 1 = 126.
@@ -229,6 +234,8 @@ public class AIcar : MonoBehaviour
 
     IEnumerator BoomPart2(float sec)
     {
+        if (crash) yield break;
+        crash = true;
         GameManager.Instance.broketext.SetActive(true);
         int moneyadd = 100 + 5 * (PlayerCarController.Instance.prestige + PlayerPrefs.GetInt("PrestigeCar" + PlayerPrefs.GetInt("currCar"))) + (PlayerPrefs.GetInt("currmap") + 1);
         GameManager.Instance.broketext.GetComponentInChildren<Text>().text = "Money: +" + moneyadd.ToString() + "\n the enemy crashed";

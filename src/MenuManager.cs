@@ -303,6 +303,9 @@ public class MenuManager : MonoBehaviour
 	            btn_UpGrade2.gameObject.SetActive(true);
 	        }
 
+	        //Урон
+	        btn_UpGrade3.gameObject.SetActive(PlayerPrefs.GetInt("GraidCountDamage" + currCar) != 5);
+
 	        //Ускорение
 	        if (PlayerPrefs.GetInt("GraidCountAcceleration" + currCar) == 5)
 	        {

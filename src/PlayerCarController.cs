@@ -108,7 +108,7 @@ public class PlayerCarController : MonoBehaviour
     }
     public void shootbullet()
     {
-        if (attacktimer <= 0f)
+        if (attacktimer <= 0f && AIcar.Instance != null)
         {
             int shootpos;
             // A rival to the left gives fire positions 1 or 2, a rival to the right gives 3 or 4.
@@ -253,11 +253,11 @@ public class PlayerCarController : MonoBehaviour
         if (!Input.GetKey(KeyCode.A) && !Input.GetKey(KeyCode.D) && !gm.r && !gm.l)
         {
             if (angle > 0f)
-                angle -= 0.6f;
+                angle = Mathf.Max(angle - 0.6f, 0f);
             if (angle < 0f)
-                angle += 0.6f;
+                angle = Mathf.Min(angle + 0.6f, 0f);
         }
-        body.rotation = Quaternion.Euler(body.rotation.x, -angle * 2, angle * 2);
+        body.rotation = Quaternion.Euler(body.eulerAngles.x, -angle * 2, angle * 2);
     }
 
     void Accelerate()
@@ -268,7 +268,7 @@ public class PlayerCarController : MonoBehaviour
             speed -= Time.deltaTime * 10f;
         }
         // Pitch is reset every frame, so the -2/+2 tilt shows only while accelerating or braking.
-        body.rotation = Quaternion.Euler(0f, body.rotation.y, body.rotation.z);
+        body.rotation = Quaternion.Euler(0f, body.eulerAngles.y, body.eulerAngles.z);
 
         if (Input.GetKey(KeyCode.W) || gm.f)
         {
@@ -277,7 +277,7 @@ public class PlayerCarController : MonoBehaviour
                 // Gains 10 × acceleration per second, e.g. acceleration 3 adds 30/s. The limit is
                 // checked before adding, so speed can pass maxSpeed by one frame's gain.
                 speed += Time.deltaTime * 10f * acceleration;
-                body.rotation = Quaternion.Euler(-2f, body.rotation.y, body.rotation.z);
+                body.rotation = Quaternion.Euler(-2f, body.eulerAngles.y, body.eulerAngles.z);
             }
             SoundManager.Instance.Sound(1);
         }
@@ -289,7 +289,7 @@ public class PlayerCarController : MonoBehaviour
             if (speed > 1f)
             {
                 speed -= Time.deltaTime * 10f * acceleration;
-                body.rotation = Quaternion.Euler(2f, body.rotation.y, body.rotation.z);
+                body.rotation = Quaternion.Euler(2f, body.eulerAngles.y, body.eulerAngles.z);
             }
         }
     }
@@ -342,6 +342,7 @@ public class PlayerCarController : MonoBehaviour
                 CameraController.Instance.Speed(speed, transform.position.z);
                 rb.velocity = new Vector3(0, 0, 30f);
                 rb.AddForce(-Vector3.forward * 25, ForceMode.Impulse);
+                crash = true;
                 SoundManager.Instance.Sound(2);
             }
             else
@@ -380,6 +381,7 @@ public class PlayerCarController : MonoBehaviour
                 CameraController.Instance.Speed(speed, transform.position.z);
                 rb.velocity = new Vector3(0, 0, 30f);
                 rb.AddForce(-Vector3.forward * 25, ForceMode.Impulse);
+                crash = true;
                 SoundManager.Instance.Sound(2);
             }
             else

@@ -79,7 +79,7 @@ public class PlayerMotoController : MonoBehaviour
             {
                 ThisTransform.Translate(Vector3.right * Time.deltaTime * handling);
                 // Lean is set straight to ±3 rather than eased in.
-                body.rotation = Quaternion.Euler(body.rotation.x, 3f, 3f);
+                body.rotation = Quaternion.Euler(body.eulerAngles.x, 3f, 3f);
             }
         }
 
@@ -88,14 +88,14 @@ public class PlayerMotoController : MonoBehaviour
             if (ThisTransform.position.x > -7.5f)
             {
                  ThisTransform.Translate(-Vector3.right * Time.deltaTime * handling);
-                body.rotation = Quaternion.Euler(body.rotation.x, -3f, -3f);
+                body.rotation = Quaternion.Euler(body.eulerAngles.x, -3f, -3f);
             }
         }
         
         // Holding both directions levels the body.
         if (Input.GetKey(KeyCode.D) && Input.GetKey(KeyCode.A)|| gm.r && gm.l)
         {
-            body.rotation = Quaternion.Euler(body.rotation.x, 0f, 0f);
+            body.rotation = Quaternion.Euler(body.eulerAngles.x, 0f, 0f);
         }
 
         // Releasing either key clears the whole body rotation; this check reads keys only.
@@ -112,7 +112,7 @@ public class PlayerMotoController : MonoBehaviour
         {
             speed -= Time.deltaTime * 10f;
         }
-        body.rotation = Quaternion.Euler(0f, body.rotation.y, body.rotation.z);
+        body.rotation = Quaternion.Euler(0f, body.eulerAngles.y, body.eulerAngles.z);
 
         if (Input.GetKey(KeyCode.W) || gm.f)
         {
@@ -120,7 +120,7 @@ public class PlayerMotoController : MonoBehaviour
             {
                 // Gains 10 × acceleration per second, and can pass maxSpeed by one frame's gain.
                 speed += Time.deltaTime * 10f * acceleration;
-                body.rotation = Quaternion.Euler(-2f, body.rotation.y, body.rotation.z);
+                body.rotation = Quaternion.Euler(-2f, body.eulerAngles.y, body.eulerAngles.z);
             }
             SoundManager.Instance.Sound(1);
         }
@@ -130,7 +130,7 @@ public class PlayerMotoController : MonoBehaviour
             if (speed > 1f)
             {
                 speed -= Time.deltaTime * 10f * acceleration;
-                body.rotation = Quaternion.Euler(2f, body.rotation.y, body.rotation.z);
+                body.rotation = Quaternion.Euler(2f, body.eulerAngles.y, body.eulerAngles.z);
             }
         }
 

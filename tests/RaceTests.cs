@@ -28,7 +28,9 @@ public class RaceTests : GameTest
 	{
 		Race();
 		Input.Press(KeyCode.W);
-		Engine.Run(2);
+		Engine.Run(0.2f);
+		Assert.InRange(Player.body.eulerAngles.x, 357.9f, 358.1f);
+		Engine.Run(1.8f);
 		Assert.True(Player.speed >= Player.maxSpeed);
 		Input.Release(KeyCode.W);
 		Input.Press(KeyCode.S);
@@ -128,7 +130,10 @@ public class RaceTests : GameTest
 	public void KilledRivalPaysAndCountsAKillThenAnotherComes()
 	{
 		Race();
+		// Holding the button before the rival comes swings at nothing.
+		Game.Shoot(true);
 		Engine.Run(2);
+		Game.Shoot(false);
 		Assert.Null(AIcar.Instance);
 		AIcar rival = Rival();
 		Assert.InRange(rival.transform.position.x, -6, 6);
@@ -136,6 +141,8 @@ public class RaceTests : GameTest
 		Game.Shoot(true);
 		Beside(0.3f);
 		Game.Shoot(false);
+		Beside(0.03f, 20);
+		Beside(0.03f);
 		// 100 + 5 × (car prestige 1 + saved prestige 1) + (map 0 + 1)
 		Assert.Equal(111, Game.money);
 		Assert.Equal(1, Game.enemykilled);
@@ -198,9 +205,13 @@ public class RaceTests : GameTest
 		Assert.Equal("- " + (health - Game.health) + " health", GameObject.Find("broketext").GetComponentInChildren<Text>().text);
 		Assert.Equal(Game.health / 100f, GameObject.Find("healthbar").GetComponent<Image>().fillAmount);
 		Assert.Null(GameObject.Find("Obst9"));
-		Game.health = 0;
-		Engine.Frame();
+		Game.health = 5;
+		Player.transform.position = GameObject.Find("Obst11").transform.position - new Vector3(0, 0, 2);
+		Engine.Frame(0.02f);
 		Assert.True(Shown("panel_Win"));
+		Input.Press(KeyCode.A);
+		Engine.Run(0.5f);
+		Assert.Equal(0f, Player.angle);
 	}
 
 	[Fact]
@@ -324,7 +335,7 @@ public class RaceTests : GameTest
 		Engine.Run(1);
 		Assert.True(moto.speed > 20);
 		Assert.InRange(bike.transform.position.x, 2.5f, 3.1f);
-		Assert.True(moto.body.rotation.z > 0);
+		Assert.InRange(moto.body.eulerAngles.z, 2.9f, 3.1f);
 		Input.Release(KeyCode.D);
 		Engine.Frame();
 		Assert.Equal(0f, moto.body.rotation.z);

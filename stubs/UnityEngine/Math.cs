@@ -62,6 +62,8 @@ namespace UnityEngine
 	public static class Mathf
 	{
 		public static float Round(float f) => (float)Math.Round(f);
+		public static float Max(float a, float b) => Math.Max(a, b);
+		public static float Min(float a, float b) => Math.Min(a, b);
 		public static int RoundToInt(float f) => (int)Math.Round(f);
 		public static int FloorToInt(float f) => (int)Math.Floor(f);
 	}

@@ -127,6 +127,19 @@ namespace UnityEngine
 			get => rotation * Vector3.forward;
 			set => rotation = Quaternion.Euler(0, (float)(Math.Atan2(value.x, value.z) * 180 / Math.PI), 0);
 		}
+		// Degrees in 0..360, z applied first, then x, then y, as Quaternion.Euler builds them.
+		public Vector3 eulerAngles
+		{
+			get
+			{
+				Quaternion q = rotation;
+				double x = Math.Asin(Math.Clamp(2 * (q.w * q.x - q.y * q.z), -1, 1));
+				double y = Math.Atan2(2 * (q.x * q.z + q.w * q.y), 1 - 2 * (q.x * q.x + q.y * q.y));
+				double z = Math.Atan2(2 * (q.x * q.y + q.w * q.z), 1 - 2 * (q.x * q.x + q.z * q.z));
+				float Deg(double r) => (float)((r * 180 / Math.PI + 360) % 360);
+				return new Vector3(Deg(x), Deg(y), Deg(z));
+			}
+		}
 		public void Translate(Vector3 v) => position += rotation * v;
 		public void Rotate(Vector3 axis, float angle) => localRotation = localRotation * Quaternion.AngleAxis(angle, axis);
 		public Transform Find(string n) => children.FirstOrDefault(c => c.name == n);
