@@ -273,7 +273,7 @@ public class AIcar : MonoBehaviour
                 GameManager.Instance.healthbarenemybar.GetComponent<Image>().fillAmount = get;
                 get = Mathf.FloorToInt(get * 100);
                 GameManager.Instance.healthbarenemy.text = get.ToString() + "%";
-                Destroy(Instantiate(gm.smokeobj, coll.transform.position, coll.transform.rotation) as GameObject, 2f);
+                Destroy(Instantiate(gm.smokeobj, coll.transform.position, coll.transform.rotation), 2f);
                 // The other bot car is removed only when this car survives the hit.
                 Destroy(coll.gameObject);
             }
@@ -399,7 +399,7 @@ public class AIcar : MonoBehaviour
                 PlayerCarController.Instance.weapons[PlayerCarController.Instance.currentweapon].currentdur -= Random.RandomRange(0, 2);
             }
             // The bar is updated before a broken weapon is reset, so it can briefly show empty.
-            GameManager.Instance.durabilitypersent.fillAmount = (float)PlayerCarController.Instance.weapons[PlayerCarController.Instance.currentweapon].currentdur / (float)PlayerCarController.Instance.weapons[PlayerCarController.Instance.currentweapon].durability;
+            GameManager.Instance.durabilitypersent.fillAmount = (float)PlayerCarController.Instance.weapons[PlayerCarController.Instance.currentweapon].currentdur / PlayerCarController.Instance.weapons[PlayerCarController.Instance.currentweapon].durability;
             if (PlayerCarController.Instance.weapons[PlayerCarController.Instance.currentweapon].currentdur <= 0)
             {
                 StartCoroutine(GameManager.Instance.WeaponBrokes("Weapon Broken"));
@@ -419,7 +419,7 @@ public class AIcar : MonoBehaviour
                 GameManager.Instance.healthbarenemy.transform.parent.gameObject.SetActive(false);
                 if (coll.CompareTag("botcar"))
                 {
-                    Destroy(Instantiate(gm.smokeobj, coll.transform.position, coll.transform.rotation) as GameObject, 2f);
+                    Destroy(Instantiate(gm.smokeobj, coll.transform.position, coll.transform.rotation), 2f);
                     Destroy(coll.gameObject);
                 }
                 StartCoroutine(BoomPart(1));
@@ -433,7 +433,7 @@ public class AIcar : MonoBehaviour
                 GameManager.Instance.healthbarenemy.text = get.ToString() + "%";
                 if (coll.CompareTag("botcar"))
                 {
-                    Destroy(Instantiate(gm.smokeobj, coll.transform.position, coll.transform.rotation) as GameObject, 2f);
+                    Destroy(Instantiate(gm.smokeobj, coll.transform.position, coll.transform.rotation), 2f);
                     Destroy(coll.gameObject);
                 }
             }

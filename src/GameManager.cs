@@ -106,8 +106,8 @@ private static GameManager _instance;
 		changebuttontextnum.gameObject.SetActive(true);
 			changebuttontextnum.text = PlayerCarController.Instance.weaponsnum[PlayerCarController.Instance.currentweapon].ToString();
 			// The fill is the current durability as a fraction of the maximum, e.g. 30/120 = 0.25;
-			// the float casts keep it from truncating to 0.
-			durabilitypersent.fillAmount = (float)PlayerCarController.Instance.weapons[PlayerCarController.Instance.currentweapon].currentdur/(float)PlayerCarController.Instance.weapons[PlayerCarController.Instance.currentweapon].durability;
+			// the float cast keeps it from truncating to 0.
+			durabilitypersent.fillAmount = (float)PlayerCarController.Instance.weapons[PlayerCarController.Instance.currentweapon].currentdur/PlayerCarController.Instance.weapons[PlayerCarController.Instance.currentweapon].durability;
 		}else{
 			durabilitypersent.fillAmount = 1;
 			durabilitsprite.enabled = false;
@@ -123,7 +123,7 @@ private static GameManager _instance;
 		num= 0;
 		enemykilled = 0;
 		Time.timeScale = 1; 
-		player = Instantiate(PlayerCars[PlayerPrefs.GetInt("currCar")], new Vector3 (0f, 0f, 10f), Quaternion.identity) as GameObject;
+		player = Instantiate(PlayerCars[PlayerPrefs.GetInt("currCar")], new Vector3 (0f, 0f, 10f), Quaternion.identity);
 		
 		PlayerCarController.Instance.maxSpeed = PlayerPrefs.GetInt("MaxSpeedCar" + PlayerPrefs.GetInt("currCar"));
 		PlayerCarController.Instance.Hp = PlayerPrefs.GetInt("Health" + PlayerPrefs.GetInt("currCar"));
@@ -139,7 +139,7 @@ private static GameManager _instance;
 		healthtext.text = health.ToString();
 		// Both operands are ints, so this is integer division: 100/100 gives 1, but any health
 		// below healthmax gives 0 and an empty bar.
-		healthbar.GetComponent<Image>().fillAmount = Mathf.FloorToInt(health)/Mathf.FloorToInt(healthmax);
+		healthbar.GetComponent<Image>().fillAmount = health/healthmax;
 		
 		StartCoroutine("Scorer");
 		if (PlayerPrefs.GetInt("GameRegime") ==2 ){			

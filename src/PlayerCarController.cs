@@ -369,7 +369,7 @@ public class PlayerCarController : MonoBehaviour
         }
         else if ((coll.transform.tag == "botcar") && (coll.gameObject.name.Contains("Obst")))
         {
-            GameObject a = Instantiate(gm.smokeobj, coll.collider.transform.position, coll.collider.transform.rotation) as GameObject;
+            GameObject a = Instantiate(gm.smokeobj, coll.collider.transform.position, coll.collider.transform.rotation);
             Destroy(a, 2f);
             // RandomRange(0, 10) gives 0..9, so an obstacle costs 5 to 14 health.
             int b = 5 + UnityEngine.Random.RandomRange(0, 10);

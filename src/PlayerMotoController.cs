@@ -158,7 +158,7 @@ public class PlayerMotoController : MonoBehaviour
             //-----------------------финал проигрыша-------------------------
             if (GameManager.Instance.health <= 0)
             {
-                (FindObjectOfType(typeof(CameraController)) as CameraController).Speed(speed, transform.position.z);
+                FindObjectOfType<CameraController>().Speed(speed, transform.position.z);
                 rb.velocity = new Vector3(0, 0, 30f);
                 rb.AddForce(-Vector3.forward * 25, ForceMode.Impulse);
                 // Stops Accelerate, Moving and Turning, so the set velocity and impulse are no
