@@ -186,8 +186,8 @@ public class AIcar : MonoBehaviour
         // Movement is purely kinematic. Height is pinned to 0, rotation reset and velocity zeroed
         // every physics step, so collisions never push or spin the car.
         ThisTransform.Translate(Vector3.forward * (Time.deltaTime * maxSpeed + minSpeed));
-        ThisTransform.rotation = Quaternion.Euler(0, 0, 0);
-        rb.velocity = new Vector3(0, 0, 0);
+        ThisTransform.rotation = Quaternion.identity;
+        rb.velocity = Vector3.zero;
 
         for (int i = 0; i < wheel.Length; i++)
         {

@@ -302,9 +302,9 @@ public class PlayerCarController : MonoBehaviour
         // minSpeed is added per step and not scaled by time, so the car keeps creeping forward
         // even at zero speed.
         ThisTransform.Translate(Vector3.forward * (Time.deltaTime * speed + minSpeed));
-        ThisTransform.rotation = Quaternion.Euler(0f, 0f, 0f);
+        ThisTransform.rotation = Quaternion.identity;
 
-        rb.velocity = new Vector3(0, 0, 0);
+        rb.velocity = Vector3.zero;
 
         // Wheels spin at Wheelspeed degrees per second whatever the speed.
         for (int i = 0; i < wheel.Length; i++)

@@ -101,7 +101,7 @@ public class PlayerMotoController : MonoBehaviour
         // Releasing either key clears the whole body rotation; this check reads keys only.
         if (Input.GetKeyUp(KeyCode.D) || Input.GetKeyUp(KeyCode.A))
         {
-            body.rotation = Quaternion.Euler(0, 0f, 0f);
+            body.rotation = Quaternion.identity;
         }
 
     }
@@ -142,9 +142,9 @@ public class PlayerMotoController : MonoBehaviour
         ThisTransform.position = new Vector3(ThisTransform.position.x, 0f, ThisTransform.position.z);
 
         ThisTransform.Translate(Vector3.forward * (Time.deltaTime * speed + minSpeed));
-        ThisTransform.rotation = Quaternion.Euler(0f, 0f, 0f);
+        ThisTransform.rotation = Quaternion.identity;
 
-        rb.velocity = new Vector3(0, 0, 0);
+        rb.velocity = Vector3.zero;
 
         for (int i = 0; i < wheel.Length; i++)
             wheel[i].Rotate(Vector3.right, Time.deltaTime * Wheelspeed);
