@@ -351,10 +351,8 @@ public class PlayerCarController : MonoBehaviour
                 SoundManager.Instance.Sound(2);
                 SoundManager.Instance.Sound(1);
                 GameManager.Instance.healthtext.text = GameManager.Instance.health.ToString();
-                // Copied to floats so the ratio is fractional, e.g. 30 of 100 gives 0.3.
-                float a = GameManager.Instance.health;
-                float max = GameManager.Instance.healthmax;
-                GameManager.Instance.healthbar.GetComponent<Image>().fillAmount = a / max;
+                // The float cast makes the ratio fractional, e.g. 30 of 100 gives 0.3.
+                GameManager.Instance.healthbar.GetComponent<Image>().fillAmount = (float)GameManager.Instance.health / GameManager.Instance.healthmax;
             }
         }
     }
@@ -369,8 +367,7 @@ public class PlayerCarController : MonoBehaviour
         }
         else if ((coll.transform.tag == "botcar") && (coll.gameObject.name.Contains("Obst")))
         {
-            GameObject a = Instantiate(gm.smokeobj, coll.collider.transform.position, coll.collider.transform.rotation);
-            Destroy(a, 2f);
+            Destroy(Instantiate(gm.smokeobj, coll.collider.transform.position, coll.collider.transform.rotation), 2f);
             // RandomRange(0, 10) gives 0..9, so an obstacle costs 5 to 14 health.
             int b = 5 + UnityEngine.Random.RandomRange(0, 10);
             GameManager.Instance.health -= b;
@@ -390,9 +387,7 @@ public class PlayerCarController : MonoBehaviour
                 SoundManager.Instance.Sound(2);
                 SoundManager.Instance.Sound(1);
                 GameManager.Instance.healthtext.text = GameManager.Instance.health.ToString();
-                float c = GameManager.Instance.health;
-                float maxx = GameManager.Instance.healthmax;
-                GameManager.Instance.healthbar.GetComponent<Image>().fillAmount = c / maxx;
+                GameManager.Instance.healthbar.GetComponent<Image>().fillAmount = (float)GameManager.Instance.health / GameManager.Instance.healthmax;
 
                 // The obstacle is removed only when the car survives the hit.
                 Destroy(coll.gameObject);
