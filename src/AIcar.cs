@@ -269,10 +269,10 @@ public class AIcar : MonoBehaviour
                 GameManager.Instance.healthbarenemytimer = 3;
                 GameManager.Instance.healthbarenemy.transform.parent.gameObject.SetActive(true);
                 // Example: hp 30 of 60 gives fill 0.5 and the label "50%".
-                float get = hp / hpmax;
-                GameManager.Instance.healthbarenemybar.GetComponent<Image>().fillAmount = get;
-                get = Mathf.FloorToInt(get * 100);
-                GameManager.Instance.healthbarenemy.text = get.ToString() + "%";
+                float fill = hp / hpmax;
+                GameManager.Instance.healthbarenemybar.GetComponent<Image>().fillAmount = fill;
+                fill = Mathf.FloorToInt(fill * 100);
+                GameManager.Instance.healthbarenemy.text = fill.ToString() + "%";
                 Destroy(Instantiate(gm.smokeobj, coll.transform.position, coll.transform.rotation), 2f);
                 // The other bot car is removed only when this car survives the hit.
                 Destroy(coll.gameObject);
@@ -285,16 +285,16 @@ public class AIcar : MonoBehaviour
         {
             if ((RayCasterPlayer(boxleftray.transform) || RayCasterPlayer(boxrightray.transform)) )
             {
-                int randmax = 0;
+                int shootpos = 0;
                 if (RayCasterPlayer(boxleftray.transform))
                 {
                     if(currentweapon == 0){
                         // The int overload excludes the max, so 1..98 / 50 is 0 for 1..49 and 1
                         // for 50..98. Left attacks pick animation 1 or 2 with equal odds. Other
                         // weapons always use 1.
-                        randmax = Random.RandomRange(1, 99) / 50 + 1;
+                        shootpos = Random.RandomRange(1, 99) / 50 + 1;
                     }else{
-                        randmax = 1;
+                        shootpos = 1;
                     }
                 }
                 // This runs after the left check, so when the player is on both sides the
@@ -303,13 +303,13 @@ public class AIcar : MonoBehaviour
                 {
                     if (currentweapon == 0)
                     {
-                        randmax = Random.RandomRange(1, 99) / 50 + 3;
+                        shootpos = Random.RandomRange(1, 99) / 50 + 3;
                     }else{
-                        randmax = 3;
+                        shootpos = 3;
                     }
                 }
                 anim.SetTrigger("AttackTrigger");
-                switch (randmax)
+                switch (shootpos)
                 {
                     case 1:
                         anim.SetFloat("Blend", 0.2f);
@@ -427,10 +427,10 @@ public class AIcar : MonoBehaviour
             else{
                 GameManager.Instance.healthbarenemytimer = 3;
                 GameManager.Instance.healthbarenemy.transform.parent.gameObject.SetActive(true);
-                float get = hp / hpmax;
-                GameManager.Instance.healthbarenemybar.GetComponent<Image>().fillAmount = get;
-                get = Mathf.FloorToInt(get * 100);
-                GameManager.Instance.healthbarenemy.text = get.ToString() + "%";
+                float fill = hp / hpmax;
+                GameManager.Instance.healthbarenemybar.GetComponent<Image>().fillAmount = fill;
+                fill = Mathf.FloorToInt(fill * 100);
+                GameManager.Instance.healthbarenemy.text = fill.ToString() + "%";
                 if (coll.CompareTag("botcar"))
                 {
                     Destroy(Instantiate(gm.smokeobj, coll.transform.position, coll.transform.rotation), 2f);

@@ -120,7 +120,7 @@ private static GameManager _instance;
 		// and otherwise saves the remaining seconds for the next run.
 		adscheck = PlayerPrefs.GetInt("adscheck",90);
 		first = true;
-		num= 0;
+		pausecount= 0;
 		enemykilled = 0;
 		Time.timeScale = 1; 
 		player = Instantiate(PlayerCars[PlayerPrefs.GetInt("currCar")], new Vector3 (0f, 0f, 10f), Quaternion.identity);
@@ -196,7 +196,7 @@ private static GameManager _instance;
 	public Text overheattext;
 	public GameObject overheatbar;
 	
-	int num;
+	int pausecount;
 	
 	bool first;
 	public GameObject doublemoneytext;
@@ -267,12 +267,12 @@ private static GameManager _instance;
 	}
 	
 	public void Pause(){
-		// An ad is shown on the 2nd, 5th, 8th… pause, since num starts at 0 and is checked before
+		// An ad is shown on the 2nd, 5th, 8th… pause, since pausecount starts at 0 and is checked before
 		// the increment.
-		if(num%3==1){
+		if(pausecount%3==1){
 			GBNHZshow.Instance.ShowNow();
 		}
-		num++;
+		pausecount++;
 }
 
 	

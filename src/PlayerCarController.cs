@@ -181,15 +181,15 @@ public class PlayerCarController : MonoBehaviour
             w.mesh[1].gameObject.SetActive(false);
         }
         gm.changebuttontextnum.gameObject.SetActive(false);
-        int k = 0;
+        int owned = 0;
         foreach (int i in weaponsnum)
         {
             if (i > 0)
-                k++;
+                owned++;
         }
         // Counts the owned slots and calls the GameManager's ChangeWeapon one time fewer. With
         // only the default weapon it is not called.
-        for (int i = 0; i < k - 1; i++)
+        for (int i = 0; i < owned - 1; i++)
         {
             gm.ChangeWeapon();
         }
@@ -369,9 +369,9 @@ public class PlayerCarController : MonoBehaviour
         {
             Destroy(Instantiate(gm.smokeobj, coll.collider.transform.position, coll.collider.transform.rotation), 2f);
             // RandomRange(0, 10) gives 0..9, so an obstacle costs 5 to 14 health.
-            int b = 5 + UnityEngine.Random.RandomRange(0, 10);
-            GameManager.Instance.health -= b;
-            StartCoroutine(GameManager.Instance.WeaponBrokes("- " + b + " health"));
+            int healthloss = 5 + UnityEngine.Random.RandomRange(0, 10);
+            GameManager.Instance.health -= healthloss;
+            StartCoroutine(GameManager.Instance.WeaponBrokes("- " + healthloss + " health"));
 
             if (GameManager.Instance.health <= 0)
             {
