@@ -267,8 +267,8 @@ private static GameManager _instance;
 	}
 	
 	public void Pause(){
-		// An ad is shown on the 2nd, 5th, 8th… pause, since pausecount starts at 0 and is checked before
-		// the increment.
+		// An ad is shown on the 2nd, 5th, 8th… pause, since pausecount starts at 0 and is checked
+		// before the increment.
 		if(pausecount%3==1){
 			GBNHZshow.Instance.ShowNow();
 		}
